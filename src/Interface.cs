@@ -492,8 +492,8 @@ namespace EMVClient
                 ResponseSerialNum = cashGenResult?.details?.serial_num ?? 0;
                 ResponseTransactionType = cashGenResult?.details?.transaction_type ?? 0;
                 ResponseAmount = (double)(cashGenResult?.details?.amount ?? 0);
-                ResponseNonFirstAmount = (double)(cashGenResult?.details?.first_amount ?? 0);
-                ResponseFirstAmount = (double)(cashGenResult?.details?.non_first_amount ?? 0);
+                ResponseNonFirstAmount = (double)(cashGenResult?.details?.non_first_amount ?? 0);
+                ResponseFirstAmount = (double)(cashGenResult?.details?.first_amount ?? 0);
             }
             catch (Exception e)
             {
