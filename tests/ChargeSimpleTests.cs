@@ -23,12 +23,16 @@ namespace EMVClient.Tests
         }
 
         [Fact]
-        public void ChargeSimpleReportsAnApprovedPreAuthorisationAs0()
+        public void ChargeSimpleAndUPayReportAnApprovedPreAuthorisationAs0()
         {
             Outputs charge = ChargeSimple(paramJ: 2);
 
             Assert.Equal((0, ""), (charge.Status, charge.ErrorMessage.ToString()));
             Assert.Equal(777, TransactionDetails(charge.CustomerTransactionId.ToString()).Status);
+
+            Outputs upay = ChargeSimpleUPay(UPayPassword, paramJ: 2);
+            Assert.Equal((0, ""), (upay.Status, upay.ErrorMessage.ToString()));
+            Assert.Equal(777, TransactionDetails(upay.CustomerTransactionId.ToString()).Status);
         }
 
         [Fact]
@@ -93,12 +97,12 @@ namespace EMVClient.Tests
         /// <summary>
         /// Charges through UPay with the main terminal's username and the given password.
         /// </summary>
-        private static Outputs ChargeSimpleUPay(string password)
+        private static Outputs ChargeSimpleUPay(string password, int paramJ = 0)
         {
             var o = new Outputs();
             var x = new StringBuilder();
             int n = 0;
-            o.Result = Interface.ChargeSimpleUPay(UPayUsername, password, true, null, "4580111122223333", false, 1, 1, "123", "2812", 0, "", 1, 0, null, null, 1, Terminal, 60, "",
+            o.Result = Interface.ChargeSimpleUPay(UPayUsername, password, true, null, "4580111122223333", false, 1, 1, "123", "2812", 0, "", 1, paramJ, null, null, 1, Terminal, 60, "",
                 x, ref o.Amount, ref n, x, x, ref n, x, o.CardNum, ref n, x, ref n, ref n, ref o.CreditTerms, ref n,
                 o.CustomerTransactionId, ref n, o.ErrorMessage, o.ExpDate, x, x, ref o.FirstAmount, ref n, ref o.NonFirstAmount,
                 ref o.NumOfPayment, ref n, ref n, ref n, x, ref o.Status, x, x, o.Token, ref o.TransactionType,
