@@ -165,8 +165,9 @@ namespace EMVClient
 
             try
             {
-                // The caller's buffers are emptied first, so that nothing from an earlier call
-                // survives. The fields below are then only appended to.
+                // The caller's buffers and status are emptied first, so that nothing from an
+                // earlier call survives. The fields below are then only appended to.
+                ResponseStatus = 0;
                 ResponseAddData.Clear();
                 ResponseApprovalReason.Clear();
                 ResponseAuthNum.Clear();
@@ -245,19 +246,20 @@ namespace EMVClient
                         d_FirstAmount = Math.Round(Amount / iPaymentsNo, 2);
                         if (d_FirstAmount * iPaymentsNo != Amount)
                             d_FirstAmount = Amount - (d_FirstAmount * (iPaymentsNo - 1));
-                        input.firstPayment = ((int)(d_FirstAmount * 100)).ToString();
+                        input.firstPayment = ((int)Math.Round(d_FirstAmount * 100, 0)).ToString();
                         ashInput.firstPayment = input.firstPayment;
                     }
                     else
                     {
-                        input.firstPayment = ((int)(FirstAmount * 100)).ToString();
+                        input.firstPayment = ((int)Math.Round(FirstAmount * 100, 0)).ToString();
                         ashInput.firstPayment = input.firstPayment;
                         d_FirstAmount = FirstAmount;
                     }
                     // Each later payment is the rest of the total divided by the count after the
                     // first, in minor units, truncated by the int cast. With 100, 3 payments and a
-                    // first of 33.34, that is (66.66 / 2) × 100, sent as "3333".
-                    decimal dec_otherAmount = (decimal)(int)((Amount - d_FirstAmount) / (iPaymentsNo - 1) * 100);
+                    // first of 33.34, that is (66.66 / 2) × 100, sent as "3333". The rest is taken in
+                    // decimal, so that 2.30 less a first of 1.15 is sent as "115", not "114".
+                    decimal dec_otherAmount = (decimal)(int)(((decimal)Amount - (decimal)d_FirstAmount) / (iPaymentsNo - 1) * 100);
                     input.notFirstPayment = dec_otherAmount.ToString();
                     ashInput.notFirstPayment = input.notFirstPayment;
                     // noPayments counts only the payments after the first, so 3 payments are sent
@@ -308,8 +310,7 @@ namespace EMVClient
                     input.notFirstPayment = "";
                     ashInput.notFirstPayment = input.notFirstPayment;
                 }
-                // If the pinpad fails to start, no server call is made and ResponseStatus is left
-                // unchanged.
+                // If the pinpad fails to start, no server call is made and ResponseStatus stays 0.
                 if (!PinPad.PinPadStart(ref c, ref global, ref input, ref pinpad))
                 {
                     ResponseErrorMessage.Append("Failed to start pinpad");

@@ -39,7 +39,8 @@ namespace EMVClient.Tests
         [Fact]
         public void ChargePinPadChargesAChipCardThroughTheStagedFlow()
         {
-            Outputs charge = ChargePinPad(amount: 19.99);
+            // The status variable still holds a decline from an earlier call.
+            Outputs charge = ChargePinPad(amount: 19.99, status: 1);
 
             Assert.Equal(0, charge.Result);
             Assert.Equal(0, charge.Status);
@@ -132,6 +133,12 @@ namespace EMVClient.Tests
 
             Assert.Equal((3, 33.34, 33.33), (charge.NumOfPayment, charge.FirstAmount, charge.NonFirstAmount));
             Assert.Equal((details.NumOfPayment, details.FirstAmount, details.NonFirstAmount), (charge.NumOfPayment, charge.FirstAmount, charge.NonFirstAmount));
+
+            foreach (double firstAmount in new[] { 0, 1.15 })
+            {
+                Outputs split = ChargePinPad(amount: 2.3, creditTerms: 8, firstAmount: firstAmount, numOfPayment: 2);
+                Assert.Equal((1.15, 1.15), (split.FirstAmount, split.NonFirstAmount));
+            }
         }
 
         [Theory]

@@ -97,9 +97,9 @@ namespace EMVClient.Tests
         /// it; the outputs not read share one buffer.
         /// </summary>
         protected static Outputs ChargePinPad(string entryMode = "05", double amount = 100, int creditTerms = 1, int currency = 1,
-            double firstAmount = 0, int numOfPayment = 1, int paramJ = 0, int transactionType = 1, string creditboxToken = Terminal)
+            double firstAmount = 0, int numOfPayment = 1, int paramJ = 0, int transactionType = 1, string creditboxToken = Terminal, int status = 0)
         {
-            var o = new Outputs();
+            var o = new Outputs { Status = status };
             var x = new StringBuilder();
             int n = 0;
             Environment.SetEnvironmentVariable("PINPAD_ENTRY_MODE", entryMode);
