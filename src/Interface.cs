@@ -1319,6 +1319,7 @@ namespace EMVClient
                 ResponseExpDate_MMYY.Clear();
                 ResponseExtraInformation.Clear();
                 ResponseFileNum.Clear();
+                ResponseSolekSapak.Clear();
                 ResponseTerminalName.Clear();
                 ResponseTerminalNum.Clear();
                 ResponseToken.Clear();
@@ -1525,6 +1526,7 @@ namespace EMVClient
                 ResponseExpDate_MMYY.Clear();
                 ResponseExtraInformation.Clear();
                 ResponseFileNum.Clear();
+                ResponseSolekSapak.Clear();
                 ResponseTerminalName.Clear();
                 ResponseTerminalNum.Clear();
                 ResponseToken.Clear();
