@@ -76,10 +76,10 @@ namespace EMVClient
         /// Maps the PINPAD_TYPE setting to a pin pad model. Any text that is not "0" to "17",
         /// including null or padded text, yields PINPAD_ELITE31_3001, the same as "1".
         /// </summary>
-        internal static EmvPinpad.clsPinPad.pinpadType GetPinPadType(string pinpiadType)
+        internal static EmvPinpad.clsPinPad.pinpadType GetPinPadType(string pinpadType)
         {
             EmvPinpad.clsPinPad.pinpadType enumVal = EmvPinpad.clsPinPad.pinpadType.PINPAD_ELITE31_3001;
-            switch (pinpiadType)
+            switch (pinpadType)
             {
                 case "0":
                     enumVal = EmvPinpad.clsPinPad.pinpadType.PINPAD_AMERICANEXP;
