@@ -964,12 +964,11 @@ namespace EMVClient
         }
 
         /// <summary>
-        /// Returns the transaction report for a terminal. The output parameter is named depositList
-        /// but holds the transaction report.
+        /// Returns the transaction report for a terminal as the server formats it.
         /// </summary>
         public static int TransactionList(
             [MarshalAs(UnmanagedType.LPWStr)] string creditboxToken,
-            StringBuilder depositList
+            StringBuilder transactionList
             )
         {
             try
@@ -977,7 +976,7 @@ namespace EMVClient
                 // HTTPS TLS 1.2
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11;
 
-                depositList.Clear();
+                transactionList.Clear();
 
                 HttpWebRequest req = WebRequest.Create(new Uri(Config.GetAppSetting("RivhitiCreditRestAPIService") + @"TransactionList")) as HttpWebRequest;
                 req.Method = "POST";
@@ -1005,7 +1004,7 @@ namespace EMVClient
                     else
                     {
                         var output = (ReportResponseDTO)deSer.ReadObject(resp.GetResponseStream());
-                        depositList.Append(output.Report);
+                        transactionList.Append(output.Report);
                     }
                 }
                 return 0;
