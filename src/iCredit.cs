@@ -265,7 +265,7 @@ namespace EMVClient
         /// Fetches the currency codes and names as a POST with an empty body, which is why
         /// ContentLength is 0 and no ContentType is set.
         /// </summary>
-        public static System.Collections.Generic.Dictionary<int, string> CurrencyList()
+        public static Dictionary<int, string> CurrencyList()
         {
             try
             {
@@ -279,10 +279,10 @@ namespace EMVClient
                 {
                     // DataContractJsonSerializer reads a Dictionary as an array of Key/Value
                     // objects, not as a plain JSON object, so the reply must use that shape.
-                    var dataContractJsonSerializer = new DataContractJsonSerializer(typeof(System.Collections.Generic.Dictionary<int, string>));
+                    var dataContractJsonSerializer = new DataContractJsonSerializer(typeof(Dictionary<int, string>));
                     if (webResponse.StatusCode == HttpStatusCode.OK)
                     {
-                        System.Collections.Generic.Dictionary<int, string> response = (System.Collections.Generic.Dictionary<int, string>)dataContractJsonSerializer.ReadObject(webResponse.GetResponseStream());
+                        Dictionary<int, string> response = (Dictionary<int, string>)dataContractJsonSerializer.ReadObject(webResponse.GetResponseStream());
                         return response;
                     }
                     else
