@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace EMVClient
 {
     /// <summary>
-    /// Represents a request for the Pinepad communication method.
+    /// Represents a request for the pinpad communication method.
     /// </summary>
     [DataContract]
     class GetCreditboxPinPadRequest

@@ -4,13 +4,13 @@ using System.Runtime.Serialization;
 namespace EMVClient
 {
     /// <summary>
-    /// Represents a response for the Pinepad communication method.
+    /// Represents a response for the pinpad communication method.
     /// </summary>
     [DataContract]
     class GetCreditboxPinPadResponse : Response
     {
         /// <summary>
-        /// Gets or sets the pine pad sessions data.
+        /// Gets or sets the pinpad sessions data.
         /// </summary>
         [DataMember]
         public List<PinPadSessionDTO> data { get; set; }

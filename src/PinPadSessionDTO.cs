@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace EMVClient
 {
     /// <summary>
-    /// Represents a DTO for the Pinepad communication method.
+    /// Represents a DTO for the pinpad communication method.
     /// </summary>
     [DataContract]
     class PinPadSessionDTO
