@@ -259,7 +259,7 @@ namespace EMVClient
                     // first, in minor units, truncated by the int cast. With 100, 3 payments and a
                     // first of 33.34, that is (66.66 / 2) × 100, sent as "3333". The rest is taken in
                     // decimal, so that 2.30 less a first of 1.15 is sent as "115", not "114".
-                    decimal dec_otherAmount = (decimal)(int)(((decimal)Amount - (decimal)d_FirstAmount) / (iPaymentsNo - 1) * 100);
+                    decimal dec_otherAmount = (int)(((decimal)Amount - (decimal)d_FirstAmount) / (iPaymentsNo - 1) * 100);
                     input.notFirstPayment = dec_otherAmount.ToString();
                     ashInput.notFirstPayment = input.notFirstPayment;
                     // noPayments counts only the payments after the first, so 3 payments are sent
